@@ -133,7 +133,7 @@ public class RangeEnvironment
             (byte)(60 * brightness),
             (byte)(60 * brightness),
             (byte)(70 * brightness),
-            100
+            (byte)100
         );
         
         Raylib.DrawLine(100, (int)y, ScreenWidth - 100, (int)y, lineColor);
