@@ -38,11 +38,22 @@ internal class Program
 
         // The order must match MainMenu.ModeNames, because the index the menu returns picks
         // directly from this array.
-        IGameMode[] modes = { new GridshotMode(), new TrackingMode(), new SpiderShotMode(), new BotRangeMode(), new ReflexFlickMode() };
+        IGameMode[] modes =
+        {
+            new GridshotMode(), new TrackingMode(), new SpiderShotMode(), new BotRangeMode(),
+            new BotRangeMode { SubMode = BotRangeSubMode.StrafingBots },
+            new BotRangeMode { SubMode = BotRangeSubMode.PopUpBots },
+            new BotRangeMode { SubMode = BotRangeSubMode.Elimination },
+            new ReflexFlickMode(),
+            new PlacementDrillMode { CurrentDrill = PlacementDrill.HeadLine },
+            new PlacementDrillMode { CurrentDrill = PlacementDrill.MinimalFlick },
+            new PlacementDrillMode { CurrentDrill = PlacementDrill.DistanceLadder }
+        };
         IGameMode? currentMode = null;
         int selectedModeIndex = 0;
+        bool quit = false;
 
-        while (!Raylib.WindowShouldClose())
+        while (!quit && !Raylib.WindowShouldClose())
         {
             float dt = Raylib.GetFrameTime();
 
@@ -87,6 +98,8 @@ internal class Program
                                 ? DisplayMode.Windowed
                                 : DisplayMode.Fullscreen;
                     }
+                    else
+                        quit = true;
                     break;
 
                 case GameState.Playing:
@@ -143,6 +156,8 @@ internal class Program
                     
                     if (currentMode is BotRangeMode mode)
                         MovementHUD.Draw(game, mode.GetMovement());
+                    else if (currentMode is PlacementDrillMode drill)
+                        MovementHUD.Draw(game, drill.GetMovement());
                     break;
 
                 case GameState.Results:

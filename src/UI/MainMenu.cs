@@ -14,7 +14,11 @@ public static class MainMenu
     /// The indices here select entries in Program's modes array, so both lists must stay in the
     /// same order.
     /// </summary>
-    private static readonly string[] ModeNames = { "Gridshot", "Tracking", "Spidershot", "Bot Range", "Reflex" };
+    private static readonly string[] ModeNames =
+    {
+        "Gridshot", "Tracking", "Spidershot", "Bot Range", "Strafing Bots", "Pop-Up Bots", "Elimination", "Reflex",
+        "Head-Line Drill", "Minimal Flick Drill", "Distance Ladder"
+    };
 
     public static int Draw(Game game)
     {
