@@ -145,8 +145,10 @@ internal class Program
                     {
                         selectedModeIndex = selectedMode;
                         currentMode = modes[selectedMode];
-                        currentMode.Init(game);
+                        // Playing is entered first, so Init sees the session's reset crosshair
+                        // (minimal flick spawns around it).
                         game.SetState(GameState.Playing);
+                        currentMode.Init(game);
                     }
                     break;
 
@@ -166,8 +168,8 @@ internal class Program
                     if (ResultsScreen.Draw(game))
                     {
                         currentMode = modes[selectedModeIndex];
-                        currentMode.Init(game);
                         game.SetState(GameState.Playing);
+                        currentMode.Init(game);
                     }
                     break;
 

@@ -76,12 +76,12 @@ public class PlacementDrillMode : IGameMode
                 var currentCross = game.GetCrosshairPosition();
                 float offsetX = 50 + _random.NextSingle() * 100; // 50-150px horizontal offset
                 float direction = _random.NextSingle() * MathF.PI * 2;
-                x = currentCross.X + MathF.Cos(direction) * offsetX;
+                x = currentCross.X + MathF.Sign(MathF.Cos(direction)) * offsetX;
                 // Uses the range's general head line rather than a zone's, while the size comes
                 // from the Medium zone.
                 y = _range.HeadHeightY;  // Consistent head height
-                // Only X follows the random angle; the 150px clamp keeps flick targets on screen,
-                // so targets near an edge may sit closer than 50px.
+                // Only the side (left or right) follows the random angle; the 150px clamp keeps
+                // flick targets on screen, so targets near an edge may sit closer than 50px.
                 x = Math.Clamp(x, 150, game.ScreenWidth - 150);
                 scale = _range.GetScale(DistanceZone.Medium);
                 break;
