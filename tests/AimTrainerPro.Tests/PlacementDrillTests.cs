@@ -1,4 +1,5 @@
 using System.Numerics;
+using AimTrainerPro.Core;
 using AimTrainerPro.Entities;
 using AimTrainerPro.Modes;
 using Xunit;
@@ -10,7 +11,7 @@ public class PlacementDrillTests
 {
     // At 1080 px the head line is at 594; the zones put heads at 604 (Close), 594 (Medium) and
     // 584 (Long).
-    private static List<Bot> StartDrill(PlacementDrill drill, out AimTrainerPro.Core.Game game)
+    private static List<Bot> StartDrill(PlacementDrill drill, out Game game)
     {
         var mode = new PlacementDrillMode { CurrentDrill = drill };
         game = Start(mode);

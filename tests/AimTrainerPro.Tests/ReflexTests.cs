@@ -1,4 +1,5 @@
 using System.Numerics;
+using AimTrainerPro.Core;
 using AimTrainerPro.Modes;
 using Xunit;
 using static AimTrainerPro.Tests.TestSetup;
@@ -10,12 +11,12 @@ public class ReflexTests
     /// <summary>
     /// Starts the drill and waits out the first 0.5 s delay, so one target is up.
     /// </summary>
-    private static (ReflexFlickMode, Core.Game) StartWithTarget(string zone = "Medium")
+    private static (ReflexFlickMode, Game) StartWithTarget(string zone = "Medium")
     {
         var mode = new ReflexFlickMode();
-        var game = new Core.Game(1920, 1080);
+        var game = new Game(1920, 1080);
         game.Settings.ReflexSpawnZone = zone;
-        game.SetState(Core.GameState.Playing);
+        game.SetState(GameState.Playing);
         mode.Init(game);
         mode.Update(game, 0.5f);
         Assert.True(Field<bool>(mode, "_targetActive"));
