@@ -11,13 +11,6 @@ public class PlacementDrillTests
 {
     // At 1080 px the head line is at 594; the zones put heads at 604 (Close), 594 (Medium) and
     // 584 (Long).
-    private static List<Bot> StartDrill(PlacementDrill drill, out Game game)
-    {
-        var mode = new PlacementDrillMode { CurrentDrill = drill };
-        game = Start(mode);
-        return Field<List<Bot>>(mode, "_bots");
-    }
-
     [Fact]
     public void Head_line_drill_puts_every_bot_on_one_zone_head_line_and_pays_in_full_per_hit()
     {
@@ -39,7 +32,9 @@ public class PlacementDrillTests
     [Fact]
     public void Minimal_flick_drill_puts_bots_50_to_150_px_beside_the_crosshair_on_the_head_line()
     {
-        var bots = StartDrill(PlacementDrill.MinimalFlick, out var game);
+        var mode = new PlacementDrillMode { CurrentDrill = PlacementDrill.MinimalFlick };
+        var game = Start(mode);
+        var bots = Field<List<Bot>>(mode, "_bots");
 
         Assert.All(bots, bot =>
         {
@@ -51,7 +46,9 @@ public class PlacementDrillTests
     [Fact]
     public void Distance_ladder_cycles_long_close_medium()
     {
-        var bots = StartDrill(PlacementDrill.DistanceLadder, out _);
+        var mode = new PlacementDrillMode { CurrentDrill = PlacementDrill.DistanceLadder };
+        Start(mode);
+        var bots = Field<List<Bot>>(mode, "_bots");
 
         Assert.Equal(new[] { 584f, 604f, 594f }, bots.Select(b => MathF.Round(HeadCenter(b).Y)));
         Assert.Equal(new[] { 0.5f, 1f, 0.7f }, bots.Select(b => b.HeadRadius / 15f), (a, b) => Math.Abs(a - b) < 1e-4);
