@@ -219,6 +219,8 @@ internal class Program
             case DisplayMode.Windowed:
                 if (Raylib.IsWindowFullscreen())
                     Raylib.ToggleFullscreen();
+                // Borderless leaves the window undecorated, so the title bar and border come back here.
+                Raylib.ClearWindowState(ConfigFlags.UndecoratedWindow);
                 Raylib.SetWindowSize(1280, 720);
                 Raylib.SetWindowPosition((monW - 1280) / 2, (monH - 720) / 2);
                 break;
@@ -234,7 +236,7 @@ internal class Program
                 break;
 
             case DisplayMode.BorderlessFullscreen:
-                // Borderless means a decorated window covering the whole monitor, so exclusive
+                // Borderless means an undecorated window covering the whole monitor, so exclusive
                 // fullscreen is left first if it is active.
                 if (Raylib.IsWindowFullscreen())
                     Raylib.ToggleFullscreen();

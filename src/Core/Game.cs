@@ -59,11 +59,13 @@ public class Game
     
     public void SetState(GameState newState)
     {
+        var previous = State;
         State = newState;
         if (newState == GameState.Playing)
         {
-            // Entering Playing always resets the score and timer, including when resuming.
-            ResetSession();
+            // Entering Playing starts a fresh session, except when resuming from Paused.
+            if (previous != GameState.Paused)
+                ResetSession();
             Raylib_cs.Raylib.DisableCursor();
         }
         else

@@ -110,8 +110,10 @@ public class MovementSystem
             }
         }
         
-        // Store direction for next frame
-        _lastDirectionX = currentDirX;
+        // The last non-zero direction is kept, so a reversal through a net-zero frame (both side
+        // keys held) is still seen.
+        if (currentDirX != 0f)
+            _lastDirectionX = currentDirX;
         
         // Calculate velocity
         Velocity = direction * MoveSpeed;

@@ -53,7 +53,6 @@ public static class HUD
             // all of it except a black border.
             if (outline)
                 Raylib.DrawRectangle(x - dotS / 2 - 1, y - dotS / 2 - 1, dotS + 2, dotS + 2, Color.Black);
-            Raylib.DrawRectangle(x - dotS / 2, y - dotS / 2, dotS, dotS, color);
         }
 
         // Arms (only if size > 0)
@@ -75,6 +74,11 @@ public static class HUD
             Raylib.DrawRectangleRec(top, color);
             Raylib.DrawRectangleRec(bottom, color);
         }
+
+        // The dot's fill comes last, so arm outlines can't cover it when the gap is small.
+        if (game.Settings.CrosshairDot)
+            Raylib.DrawRectangle(x - game.Settings.CrosshairDotSize / 2, y - game.Settings.CrosshairDotSize / 2,
+                game.Settings.CrosshairDotSize, game.Settings.CrosshairDotSize, color);
     }
     
     private static void DrawOutline(Rectangle rect)

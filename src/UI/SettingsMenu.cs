@@ -25,11 +25,13 @@ public static class SettingsMenu
         if (!_initialized)
         {
             // The invariant culture is used to match the parses below. Otherwise, with a culture
-            // that uses a comma for decimals, the seeded text would not parse back.
-            _sensitivityInput = game.Settings.Sensitivity.ToString("F2", CultureInfo.InvariantCulture);
-            _dpiInput = game.Settings.DPI.ToString("F0", CultureInfo.InvariantCulture);
+            // that uses a comma for decimals, the seeded text would not parse back. The shortest
+            // round-trip text is used because the fields are applied every frame, so rounded text
+            // would change the stored value.
+            _sensitivityInput = game.Settings.Sensitivity.ToString(CultureInfo.InvariantCulture);
+            _dpiInput = game.Settings.DPI.ToString(CultureInfo.InvariantCulture);
             _botCountInput = game.Settings.BotCount.ToString();
-            _botSpeedInput = game.Settings.BotSpeed.ToString("F0", CultureInfo.InvariantCulture);
+            _botSpeedInput = game.Settings.BotSpeed.ToString(CultureInfo.InvariantCulture);
             _initialized = true;
         }
 
@@ -626,7 +628,6 @@ public static class SettingsMenu
             // shape drawn over it leaves a 1 px black border.
             if (s.CrosshairOutline)
                 Raylib.DrawRectangle(cx - s.CrosshairDotSize / 2 - 1, cy - s.CrosshairDotSize / 2 - 1, s.CrosshairDotSize + 2, s.CrosshairDotSize + 2, Color.Black);
-            Raylib.DrawRectangle(cx - s.CrosshairDotSize / 2, cy - s.CrosshairDotSize / 2, s.CrosshairDotSize, s.CrosshairDotSize, color);
         }
         
         if (s.CrosshairSize > 0)
@@ -651,6 +652,10 @@ public static class SettingsMenu
             Raylib.DrawRectangleRec(up, color);
             Raylib.DrawRectangleRec(down, color);
         }
+
+        // The dot's fill comes last, so arm outlines can't cover it when the gap is small.
+        if (s.CrosshairDot)
+            Raylib.DrawRectangle(cx - s.CrosshairDotSize / 2, cy - s.CrosshairDotSize / 2, s.CrosshairDotSize, s.CrosshairDotSize, color);
     }
     
     private static void DrawOutline(Rectangle rect)

@@ -129,4 +129,18 @@ public class DrillTests
         Assert.Equal(0, game.SessionTimer);
         Assert.Equal(300, game.Score);
     }
+
+    [Fact]
+    public void Resuming_from_pause_keeps_the_session()
+    {
+        var game = Start(new GridshotMode());
+        game.Score = 300;
+        game.SessionTimer = 20f;
+
+        game.SetState(GameState.Paused);
+        game.SetState(GameState.Playing);
+
+        Assert.Equal(300, game.Score);
+        Assert.Equal(20f, game.SessionTimer);
+    }
 }

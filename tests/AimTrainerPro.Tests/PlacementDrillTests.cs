@@ -69,4 +69,17 @@ public class PlacementDrillTests
         Assert.Equal(3, bots.Count);
         Assert.All(bots, b => Assert.True(b.IsAlive));
     }
+
+    [Fact]
+    public void A_net_zero_frame_while_counter_strafing_keeps_the_last_side_direction()
+    {
+        // Holding A and then D gives a frame with no side direction; the reversal on releasing A
+        // must still be compared with A's direction.
+        var movement = new MovementSystem(1920, 1080);
+        SetField(movement, "_lastDirectionX", -1f);
+
+        movement.Update(0.016f);
+
+        Assert.Equal(-1f, Field<float>(movement, "_lastDirectionX"));
+    }
 }

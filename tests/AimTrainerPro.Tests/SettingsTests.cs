@@ -1,4 +1,7 @@
+using System.Reflection;
 using AimTrainerPro.Core;
+using AimTrainerPro.UI;
+using Raylib_cs;
 using Xunit;
 
 namespace AimTrainerPro.Tests;
@@ -34,6 +37,34 @@ public class SettingsTests
         {
             File.Delete(ConfigPath);
         }
+    }
+
+    [Fact]
+    public void Opening_settings_keeps_values_with_more_decimals_than_the_field_used_to_show()
+    {
+        var game = new Game();
+        game.Settings.Sensitivity = 0.314f;
+        game.Settings.DPI = 800.5f;
+
+        Raylib.BeginDrawing();
+        SettingsMenu.Draw(game);
+        Raylib.EndDrawing();
+
+        Assert.Equal(0.314f, game.Settings.Sensitivity);
+        Assert.Equal(800.5f, game.Settings.DPI);
+    }
+
+    [Fact]
+    public void Going_back_to_windowed_from_borderless_brings_the_border_back()
+    {
+        var applyDisplayMode = typeof(Game).Assembly.GetType("AimTrainerPro.Program")!
+            .GetMethod("ApplyDisplayMode", BindingFlags.NonPublic | BindingFlags.Static)!;
+
+        applyDisplayMode.Invoke(null, new object[] { DisplayMode.BorderlessFullscreen });
+        Assert.True(Raylib.IsWindowState(ConfigFlags.UndecoratedWindow));
+        applyDisplayMode.Invoke(null, new object[] { DisplayMode.Windowed });
+
+        Assert.False(Raylib.IsWindowState(ConfigFlags.UndecoratedWindow));
     }
 
     [Theory]
