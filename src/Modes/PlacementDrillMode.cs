@@ -45,7 +45,7 @@ public class PlacementDrillMode : IGameMode
         _lastMissFeedback = "";
 
         // Initial spawn
-        SpawnTargets(game, 3);
+        SpawnTargets(game, MAX_TARGETS);
     }
 
     private void SpawnTargets(Game game, int count)

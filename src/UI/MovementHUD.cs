@@ -35,7 +35,7 @@ public static class MovementHUD
 
         // Keys turn red while the player both moves and holds fire.
         Color activeColor = isMoving && Raylib.IsMouseButtonDown(MouseButton.Left) 
-            ? new Color(255, 80, 80, 255) 
+            ? Theme.Danger 
             : Theme.Accent;
 
         DrawKey("W", x + keySize + gap, y, keySize, _wFade, activeColor);

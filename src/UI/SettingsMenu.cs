@@ -144,7 +144,7 @@ public static class SettingsMenu
         // Profile
         Raylib.DrawText("Game:", x, y, 22, Theme.Text);
         var profiles = new[] { "Valorant", "CS2", "Apex", "OW" };
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < profiles.Length; i++)
         {
             var btnX = x + 180 + (i * 80);
             var profRect = new Rectangle(btnX, y - 5, 70, 32);
