@@ -188,7 +188,7 @@ internal class Program
 
             // The negative height flips the texture vertically, because raylib render textures are
             // stored upside down compared with screen space.
-            var sourceRec = new Rectangle(0, 0, (float)target.Texture.Width, -target.Texture.Height);
+            var sourceRec = new Rectangle(0, 0, target.Texture.Width, -target.Texture.Height);
             var destRec = new Rectangle(left, top, VIRTUAL_WIDTH * scale, VIRTUAL_HEIGHT * scale);
 
             Raylib.DrawTexturePro(target.Texture, sourceRec, destRec, System.Numerics.Vector2.Zero, 0, Color.White);

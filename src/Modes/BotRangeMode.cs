@@ -197,7 +197,7 @@ public class BotRangeMode : IGameMode
         int y = 80;
         int lineHeight = 22;
         
-        Raylib_cs.Raylib.DrawText($"PLACEMENT", x, y, 16, new Raylib_cs.Color(150, 150, 150, 255));
+        Raylib_cs.Raylib.DrawText("PLACEMENT", x, y, 16, new Raylib_cs.Color(150, 150, 150, 255));
         y += lineHeight;
         
         Raylib_cs.Raylib.DrawText($"Perfect: {_perfectPlacements}", x, y, 14, new Raylib_cs.Color(100, 200, 100, 255));

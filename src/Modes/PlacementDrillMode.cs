@@ -199,7 +199,7 @@ public class PlacementDrillMode : IGameMode
         int y = 80;
         int lineHeight = 25;
         
-        Raylib_cs.Raylib.DrawText($"PLACEMENT STATS", x, y, 18, new Raylib_cs.Color(150, 150, 150, 255));
+        Raylib_cs.Raylib.DrawText("PLACEMENT STATS", x, y, 18, new Raylib_cs.Color(150, 150, 150, 255));
         y += lineHeight + 5;
         
         Raylib_cs.Raylib.DrawText($"Perfect Shots: {_perfectPlacements}", x, y, 16, new Raylib_cs.Color(100, 200, 100, 255));

@@ -574,13 +574,11 @@ public static class SettingsMenu
         y += lineHeight;
 
         // Dot
-        bool dot = game.Settings.CrosshairDot;
-        game.Settings.CrosshairDot = DrawToggle(startX, y, dot, "Center Dot", game);
+        game.Settings.CrosshairDot = DrawToggle(startX, y, game.Settings.CrosshairDot, "Center Dot", game);
         y += lineHeight;
 
         // Outline
-        bool outline = game.Settings.CrosshairOutline;
-        game.Settings.CrosshairOutline = DrawToggle(startX, y, outline, "Outline", game);
+        game.Settings.CrosshairOutline = DrawToggle(startX, y, game.Settings.CrosshairOutline, "Outline", game);
         y += lineHeight;
         
         // Color picker (simple R, G, B sliders)
