@@ -297,14 +297,14 @@ public class BotRangeMode : IGameMode
         if (!hitAny)
         {
             // Determine miss direction for feedback
-            float weaponOffset = _range.GetVerticalOffset(clickPos);
+            float shotOffset = _range.GetVerticalOffset(clickPos);
             if (game.Settings.ShowMissFeedback)
             {
-                if (weaponOffset < -20f)
+                if (shotOffset < -20f)
                 {
                     _lastMissFeedback = "↑ HIGH";
                 }
-                else if (weaponOffset > 20f)
+                else if (shotOffset > 20f)
                 {
                     _lastMissFeedback = "↓ LOW";
                 }
