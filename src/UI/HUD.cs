@@ -41,6 +41,7 @@ public static class HUD
         int gap = game.Settings.CrosshairGap;
         int thick = game.Settings.CrosshairThickness;
         bool outline = game.Settings.CrosshairOutline;
+        int dotS = game.Settings.CrosshairDotSize;
         
         Color color = new Color(game.Settings.CrosshairR, game.Settings.CrosshairG, 
             game.Settings.CrosshairB, game.Settings.CrosshairA);
@@ -48,7 +49,6 @@ public static class HUD
         // Dot
         if (game.Settings.CrosshairDot)
         {
-            int dotS = game.Settings.CrosshairDotSize;
             // The outline is 1 px larger on each side and drawn first, so the coloured fill covers
             // all of it except a black border.
             if (outline)
@@ -77,8 +77,7 @@ public static class HUD
 
         // The dot's fill comes last, so arm outlines can't cover it when the gap is small.
         if (game.Settings.CrosshairDot)
-            Raylib.DrawRectangle(x - game.Settings.CrosshairDotSize / 2, y - game.Settings.CrosshairDotSize / 2,
-                game.Settings.CrosshairDotSize, game.Settings.CrosshairDotSize, color);
+            Raylib.DrawRectangle(x - dotS / 2, y - dotS / 2, dotS, dotS, color);
     }
     
     private static void DrawOutline(Rectangle rect)
